@@ -1,0 +1,10 @@
+namespace OtherAssembly
+{
+    public class Adder
+    {
+        public int Add(int i, int i2)
+        {
+            return i + i2;
+        }
+    }
+}

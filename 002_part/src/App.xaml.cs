@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TestCodeCoverage
+{
+    public partial class App : Application
+    {
+    }
+}
