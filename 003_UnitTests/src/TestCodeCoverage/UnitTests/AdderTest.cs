@@ -1,0 +1,17 @@
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using OtherAssembly;
+
+namespace UnitTests
+{
+    [TestClass]
+    public class AdderTest
+    {
+        [TestMethod]
+        public void AddReturnsTheSum()
+        {
+            Adder a = new Adder();
+
+            Assert.AreEqual(3, a.Add(1, 2));
+        }
+    }
+}
