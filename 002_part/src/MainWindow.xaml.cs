@@ -17,7 +17,14 @@ namespace TestCodeCoverage
         {
             Adder a = new Adder();
 
-            Total.Text = a.Add(Convert.ToInt32(One.Text),Convert.ToInt32(Two.Text)).ToString();
+            try
+            {
+                Total.Text = a.Add(Convert.ToInt32(One.Text),Convert.ToInt32(Two.Text)).ToString();
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+            {
+                Total.Text = string.Empty;
+            }
 
         }
     }

@@ -4,7 +4,7 @@ namespace OtherAssembly
     {
         public int Add(int i, int i2)
         {
-            return i + i2;
+            return checked(i + i2);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OtherAssembly;
 
@@ -12,6 +13,7 @@ namespace UnitTests
             Adder a = new Adder();
 
             Assert.AreEqual(3, a.Add(1, 2));
+            Assert.ThrowsExactly<OverflowException>(() => a.Add(int.MaxValue, 1));
         }
     }
 }

@@ -52,6 +52,11 @@ namespace UnitTests
             add.Click();
             EventSynch.WaitOne(1000);
             Assert.AreEqual("3", total.Text);
+
+            one.Text = "x";
+            add.Click();
+            EventSynch.WaitOne(1000);
+            Assert.AreEqual("", total.Text);
         }
 
         protected Application Launch()
